@@ -49,15 +49,6 @@ public class JobTests
         return UnityEngine.Object.Instantiate(Find<BugSpawning>("Bug Spawn Point").bugs[kind], new Vector3(x, 6), Quaternion.identity);
     }
 
-    /// <summary>
-    /// A Bug1 over the plane, shot twice while Fire is held.
-    /// </summary>
-    private static void KillBug()
-    {
-        Spawn(0, 0);
-        Do("hold Fire", "wait 1.7", "release Fire");
-    }
-
     [Fact]
     public void Menu()
     {
@@ -228,8 +219,8 @@ public class JobTests
     public void GameOverCreditsOnce()
     {
         Do("click Play");
-        KillBug();
-        Do("wait 25");
+        Spawn(0, 0);
+        Do("hold Fire", "wait 1.7", "release Fire", "wait 25");
         Assert.Equal(0, Time.timeScale);
         Assert.Equal("1", Find<Text>("Game Over Points").text);
         Assert.Contains("sound: game over", output.ToString());

@@ -57,6 +57,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Awake and Start for new scripts; while time runs, FixedUpdate, physics and triggers;
+        /// Update; then the Invokes and coroutines that are due, destroyed objects go, and a scene
+        /// asked for is loaded.
+        /// </summary>
         public static void Frame()
         {
             frame++;
