@@ -78,7 +78,7 @@ public class CustomizerHandler : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetButton("Cancel"))
+        if (Input.GetButtonDown("Cancel"))
         {
             Back();
         }

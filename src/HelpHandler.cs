@@ -19,7 +19,7 @@ public class HelpHandler : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetButton("Cancel"))
+        if (Input.GetButtonDown("Cancel"))
         {
             Back();
         }

@@ -5,7 +5,7 @@ public class HelpPageHandler : MonoBehaviour
 {
     private void Update()
     {
-        if (Input.GetButton("Cancel"))
+        if (Input.GetButtonDown("Cancel"))
         {
             Back();
         }

@@ -68,7 +68,7 @@ public class MenuHandler : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetButton("Cancel"))
+        if (Input.GetButtonDown("Cancel"))
         {
             Application.Quit();
         }

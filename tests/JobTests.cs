@@ -327,7 +327,10 @@ public class JobTests
         Assert.Contains("open: https://play.google.com/store/", output.ToString());
         Do("click Back");
         Assert.Equal(0, Engine.sceneIndex);
-        Do("click Info", "press Cancel");
+        Do("click Info", "click Bugs", "hold Cancel", "wait 0.1");
+        Assert.Equal(3, Engine.sceneIndex);
+        Do("release Cancel", "hold Cancel", "wait 0.1");
         Assert.Equal(0, Engine.sceneIndex);
+        Assert.False(Engine.quitRequested);
     }
 }

@@ -205,12 +205,21 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<string> held = new HashSet<string>();
+        private static readonly HashSet<string> pressed = new HashSet<string>();
 
         public static Vector3 acceleration;
 
         public static bool GetButton(string buttonName)
         {
             return held.Contains(buttonName);
+        }
+
+        /// <summary>
+        /// True only in the first frame after the button went down.
+        /// </summary>
+        public static bool GetButtonDown(string buttonName)
+        {
+            return pressed.Contains(buttonName);
         }
 
         /// <summary>
@@ -225,7 +234,10 @@ namespace UnityEngine
         {
             if (down)
             {
-                held.Add(buttonName);
+                if (held.Add(buttonName))
+                {
+                    pressed.Add(buttonName);
+                }
             }
             else
             {
@@ -233,9 +245,15 @@ namespace UnityEngine
             }
         }
 
+        internal static void EndFrame()
+        {
+            pressed.Clear();
+        }
+
         internal static void Release()
         {
             held.Clear();
+            pressed.Clear();
             acceleration = new Vector3();
         }
     }
