@@ -43,8 +43,8 @@ public class StatsHandler : MonoBehaviour {
     }
     
     /// <summary>
-    /// Point threshold to reach a level: levels 1 and 2 need 20, and each later level doubles it,
-    /// so level 3 needs 40 and level 4 needs 80.
+    /// Point threshold to reach a level: level 1 needs 0, level 2 needs 20, and each later level
+    /// doubles it, so level 3 needs 40 and level 4 needs 80.
     /// </summary>
     private int GetPointsForLevel(int level)
     {
@@ -52,7 +52,7 @@ public class StatsHandler : MonoBehaviour {
 
         if(level <= 1)
         {
-            return 20;
+            return 0;
         }
 
         levelPoints[0] = 0;

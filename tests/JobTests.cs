@@ -112,7 +112,7 @@ public class JobTests
     public void LevelThresholdsAndAverageWithNoGames()
     {
         var twenty = Stats(20, 0);
-        Assert.Equal(("1", "20", "0"), (twenty[1], twenty[2], twenty[6]));
+        Assert.Equal(("1", "20", "0", "0 of 20"), (twenty[1], twenty[2], twenty[6], twenty[7]));
         var forty = Stats(40, 1);
         Assert.Equal(("3", "40", "0 of 40"), (forty[1], forty[2], forty[7]));
     }
