@@ -61,13 +61,14 @@ public class BugControl : MonoBehaviour
     {
         rb.velocity = new Vector2(0, -moveSpeed);
 
-        // Passing y = -6 counts as a miss; the bug is destroyed so the hitpoint is taken only
-        // once.
+        // Passing y = -6 counts as a miss; the bug is deactivated at once and destroyed so the
+        // hitpoint is taken only once, even when several physics steps run in one frame.
         if (transform.position.y < -6f)
         {
             AudioManager.instance.PlayHitted();
 
             GameObject.Find("Plane").GetComponent<PlaneController>().currentHealth--;
+            gameObject.SetActive(false);
             Destroy(gameObject);
         }
     }
