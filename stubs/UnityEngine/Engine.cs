@@ -59,8 +59,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Awake and Start for new scripts; while time runs, FixedUpdate, physics and triggers;
-        /// Update; then the Invokes and coroutines that are due, buttons stop counting as just pressed,
-        /// destroyed objects go, and a scene asked for is loaded.
+        /// Update; then the Invokes and coroutines that are due, buttons stop counting as just
+        /// pressed, destroyed objects go, and a scene asked for is loaded.
         /// </summary>
         public static void Frame()
         {
