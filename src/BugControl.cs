@@ -25,7 +25,7 @@ public class BugControl : MonoBehaviour
 
     private void Update()
     {
-        healthBar.transform.localScale = new Vector2((float)health / (float)initialHealth, 1);
+        healthBar.transform.localScale = new Vector2((float)health / initialHealth, 1);
         // Only exact zero counts as death, so health must be lowered one step at a time.
         if (health == 0)
         {
