@@ -135,7 +135,7 @@ public class CustomizerHandler : MonoBehaviour
                 PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") - price);
                 coinsText.text = PlayerPrefs.GetInt("coins", 0).ToString();
 
-                PlayerPrefs.SetInt(PlaneLister.planeNamesList[index], 1); ;
+                PlayerPrefs.SetInt(PlaneLister.planeNamesList[index], 1);
                 planeView.sprite = PlaneLister.GetSpriteForName(PlaneLister.planeNamesList[index]);
 
                 speed.text = "Speed: " + PlaneLister.GetSpeedForName(PlaneLister.planeNamesList[index]).ToString();
